@@ -166,9 +166,7 @@ namespace CoordinateConverter_WPF
             //Copy to clipboard for pasting to excel
             Clipboard.SetText(String.Join(Environment.NewLine, latLongList));
 
-            // progressCount counts lines read, not results. It can exceed latLongList.Count when
-            // blank or short lines were skipped.
-            MessageBox.Show("All " + progressCount + " results have been copied to the clipboard");
+            MessageBox.Show("All " + latLongList.Count + " results have been copied to the clipboard");
 
             //Convert the first thousand to string and add to the textbox
             string tempstring = String.Join(Environment.NewLine, latLongList.GetRange(0, Math.Min(latLongList.Count, 1000)));
