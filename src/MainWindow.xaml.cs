@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Diagnostics;
+using System.Globalization;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -70,7 +71,7 @@ namespace CoordinateConverter_WPF
             }
 
             //Convert the first thousand to string and add to the textbox
-            string tempstring = String.Join(null, eastingsAndNorthingsList.GetRange(0, Math.Min(eastingsAndNorthingsList.Count, 1000)));
+            string tempstring = String.Join("\n", eastingsAndNorthingsList.GetRange(0, Math.Min(eastingsAndNorthingsList.Count, 1000)));
             EastingsAndNorthings.Text = tempstring;
 
             //Finally cancel the command
@@ -107,8 +108,8 @@ namespace CoordinateConverter_WPF
 
             //Create a progress count
             int progressCount = 0;
-            // The maximum counts every line, including short or blank ones that are skipped. The
-            // bar therefore still reaches 100% even when fewer results are produced.
+            // The maximum counts every line, including short, blank or unreadable ones that are
+            // skipped. The bar therefore still reaches 100% even when fewer results are produced.
             progress.Maximum = eastingsAndNorthingsList.Count;
             progress.Minimum = 0;
 
@@ -121,29 +122,29 @@ namespace CoordinateConverter_WPF
                 {
                     //Split into easting and northing
                     string[] latsLongs = eastingNorthing.Split(',');
-                    // A line with more than 5 characters but no comma throws IndexOutOfRange on
-                    // the next line, and a non-numeric field throws FormatException. Either one
-                    // ends the whole async void run and the clipboard is never set. Parsing uses
-                    // the current culture, so a locale with a comma decimal separator misreads the
-                    // input.
-                    double easting = double.Parse(latsLongs[0]);
-                    double northing = double.Parse(latsLongs[1]);
-
-                    //Do the conversion
-                    LatitudeLongitude qq = await Task.Run(() =>
+                    // A line that is not two numbers is skipped like a short one. The numbers are
+                    // read, and written below, with a point as the decimal separator whatever the
+                    // machine's culture.
+                    if (latsLongs.Length > 1
+                        && double.TryParse(latsLongs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting)
+                        && double.TryParse(latsLongs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing))
                     {
-                        // Task.Run is given an async lambda that returns a Task, so it unwraps to
-                        // that inner task and await yields the LatitudeLongitude itself. The
-                        // converter has no await inside, so all three GeoUK steps run on a pool
-                        // thread and the UI stays responsive.
-                        return EastingNorthingToLatLong(easting, northing);
-                    });
+                        //Do the conversion
+                        LatitudeLongitude qq = await Task.Run(() =>
+                        {
+                            // Task.Run is given an async lambda that returns a Task, so it unwraps to
+                            // that inner task and await yields the LatitudeLongitude itself. The
+                            // converter has no await inside, so all three GeoUK steps run on a pool
+                            // thread and the UI stays responsive.
+                            return EastingNorthingToLatLong(easting, northing);
+                        });
 
-                    //access the properties
-                    LatitudeLongitude rr = qq;
+                        //access the properties
+                        LatitudeLongitude rr = qq;
 
-                    //Add to a list - Output as 52.87455,-1.54782
-                    latLongList.Add(rr.Latitude + "," + rr.Longitude);
+                        //Add to a list - Output as 52.87455,-1.54782
+                        latLongList.Add(rr.Latitude.ToString(CultureInfo.InvariantCulture) + "," + rr.Longitude.ToString(CultureInfo.InvariantCulture));
+                    }
                 }
 
                 //Increment the progress
@@ -171,6 +172,7 @@ namespace CoordinateConverter_WPF
             //Convert the first thousand to string and add to the textbox
             string tempstring = String.Join(Environment.NewLine, latLongList.GetRange(0, Math.Min(latLongList.Count, 1000)));
             LatsandLongs.Text = tempstring;
+            LatsandLongs.Foreground = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
 
             //Display a warning that max number of lines is set to 1000
             //Or remove the warning text
@@ -236,9 +238,6 @@ namespace CoordinateConverter_WPF
                 LatsandLongs.Foreground = new SolidColorBrush(Color.FromArgb(255, 180, 180, 180));
                 LatsandLongs.Text = "Press convert and comma-seperated lats and longs will appear here.";
             }
-            // This runs in either branch, so the text always returns to grey after focus is lost,
-            // even for real results.
-            LatsandLongs.Foreground = new SolidColorBrush(Color.FromArgb(255, 180, 180, 180));
         }
 
         private void EastingsAndNorthings_LostFocus(object sender, RoutedEventArgs e)
@@ -249,8 +248,6 @@ namespace CoordinateConverter_WPF
                 EastingsAndNorthings.Foreground = new SolidColorBrush(Color.FromArgb(255, 180, 180, 180));
                 EastingsAndNorthings.Text = "Paste comma-seperated Eastings and Northings here.";
             }
-            // As in the other box, the colour turns grey whether or not real text remains.
-            EastingsAndNorthings.Foreground = new SolidColorBrush(Color.FromArgb(255, 180, 180, 180));
 
         }
     }
