@@ -130,20 +130,17 @@ namespace CoordinateConverter_WPF
                         && double.TryParse(latsLongs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing))
                     {
                         //Do the conversion
-                        LatitudeLongitude qq = await Task.Run(() =>
+                        LatitudeLongitude latLong = await Task.Run(() =>
                         {
-                            // Task.Run is given an async lambda that returns a Task, so it unwraps to
+                            // Task.Run is given a lambda that returns a Task, so it unwraps to
                             // that inner task and await yields the LatitudeLongitude itself. The
                             // converter has no await inside, so all three GeoUK steps run on a pool
                             // thread and the UI stays responsive.
                             return EastingNorthingToLatLong(easting, northing);
                         });
 
-                        //access the properties
-                        LatitudeLongitude rr = qq;
-
                         //Add to a list - Output as 52.87455,-1.54782
-                        latLongList.Add(rr.Latitude.ToString(CultureInfo.InvariantCulture) + "," + rr.Longitude.ToString(CultureInfo.InvariantCulture));
+                        latLongList.Add(latLong.Latitude.ToString(CultureInfo.InvariantCulture) + "," + latLong.Longitude.ToString(CultureInfo.InvariantCulture));
                     }
                 }
 
