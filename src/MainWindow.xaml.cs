@@ -121,13 +121,13 @@ namespace CoordinateConverter_WPF
                 if (eastingNorthing.Length > 5)
                 {
                     //Split into easting and northing
-                    string[] latsLongs = eastingNorthing.Split(',');
+                    string[] eastingNorthingParts = eastingNorthing.Split(',');
                     // A line that is not two numbers is skipped like a short one. The numbers are
                     // read, and written below, with a point as the decimal separator whatever the
                     // machine's culture.
-                    if (latsLongs.Length > 1
-                        && double.TryParse(latsLongs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting)
-                        && double.TryParse(latsLongs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing))
+                    if (eastingNorthingParts.Length > 1
+                        && double.TryParse(eastingNorthingParts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting)
+                        && double.TryParse(eastingNorthingParts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing))
                     {
                         //Do the conversion
                         LatitudeLongitude latLong = await Task.Run(() =>
